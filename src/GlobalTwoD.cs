@@ -1,0 +1,4 @@
+public class GlobalTwoD {
+	public static bool drawLines = true;
+	public static bool drawBase = true;
+}
