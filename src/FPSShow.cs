@@ -1,5 +1,6 @@
 /*
- * Displays the shared static fps value in this object's Text label every frame.
+ * Measures the frame rate into the shared static fps value and displays it in this object's Text
+ * label every frame.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,6 +19,7 @@ public class FPSShow : MonoBehaviour
 
     void Update()
     {
+        fps = Mathf.RoundToInt(1f / Time.deltaTime);
         fpsText.text = fps.ToString();
     }
 

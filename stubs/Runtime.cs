@@ -160,11 +160,19 @@ namespace UnityEngine
 			fixedSteps = 0;
 			Time.frameCount = 0;
 			Time.time = 0;
+			ClearDrawn ();
 			Application.screenshots.Clear ();
 			Application.quitting = false;
 			Input.SetFrame (new KeyCode[0], new Dictionary<string, float> ());
 			Input.mousePosition = Vector3.zero;
 			Random.InitState (seed);
+		}
+
+		static void ClearDrawn ()
+		{
+			Graphics.draws.Clear ();
+			GL.lines.Clear ();
+			GL.lineColors.Clear ();
 		}
 
 		static List<MonoBehaviour> Live ()
@@ -201,9 +209,7 @@ namespace UnityEngine
 		internal static void Frame ()
 		{
 			Time.frameCount++;
-			Graphics.draws.Clear ();
-			GL.lines.Clear ();
-			GL.lineColors.Clear ();
+			ClearDrawn ();
 			float frameTime = (Time.frameCount - 1) / 60f;
 			Time.time = frameTime;
 			Time.deltaTime = 1 / 60f;

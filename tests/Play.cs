@@ -45,7 +45,7 @@ static class Play
 		});
 	}
 
-	static string Capture (Action action)
+	public static string Capture (Action action)
 	{
 		TextWriter console = Console.Out;
 		StringWriter output = new StringWriter ();
