@@ -271,6 +271,16 @@ public class LineMaster : MonoBehaviour
                 meshes.Add(new Mesh());
                 first = true;
             }
+            //hand this frame's lines to the LineDrawer of each camera
+            foreach (LineDrawer drawer in new LineDrawer[] { leftCamera, rightCamera })
+            {
+                if (drawer != null)
+                {
+                    drawer.allLines.Add(startPoints);
+                    drawer.allDirs.Add(lineDirections);
+                    drawer.allCols.Add(lineColors);
+                }
+            }
             frameCounter = 0;
             lineCount += noLines;
         }
