@@ -221,6 +221,11 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>
+	/// The engine hands a renderer its own copy on the first read of material; here material and
+	/// sharedMaterial are one, and the only script that changes a material through it (LineCircle,
+	/// on the Fader) reads a material that no other renderer holds.
+	/// </summary>
 	public class Renderer : Component
 	{
 		public Material sharedMaterial;

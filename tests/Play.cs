@@ -63,9 +63,4 @@ static class Play
 	{
 		return GameObject.Find (name).GetComponent<T> ();
 	}
-
-	public static T Field<T> (object owner, string name)
-	{
-		return (T)owner.GetType ().GetField (name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue (owner);
-	}
 }
