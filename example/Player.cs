@@ -47,16 +47,18 @@ public static class Player
 		int frames = 600;
 		int seed = Environment.TickCount;
 		List<InputEvent> events = new List<InputEvent> ();
-		for (int i = 1; i < args.Length; i++) {
-			if (i == 1 && int.TryParse (args [i], out frames))
-				continue;
+		int given, first = 1;
+		if (args.Length > 1 && int.TryParse (args [1], out given)) {
+			first = 2;
+			if (given > 0)
+				frames = given;
+		}
+		for (int i = first; i < args.Length; i++) {
 			if (args [i] == "--seed" && i + 1 < args.Length && int.TryParse (args [i + 1], out seed))
 				i++;
 			else
 				events.Add (ParseEvent (args [i]));
 		}
-		if (frames <= 0)
-			frames = 600;
 
 		Engine.Reset (seed);
 		Scenes.all [args [0]] ();

@@ -115,18 +115,16 @@ namespace UnityEngine
 	{
 		public const int LINES = 1;
 		internal static List<Vector3[]> lines = new List<Vector3[]> ();
-		internal static List<Color> lineColors = new List<Color> ();
-		static Color color;
 		static Vector3? open;
 
 		public static void PushMatrix () { }
 		public static void PopMatrix () { }
 		public static void Begin (int mode) { open = null; }
 		public static void End () { }
-		public static void Color (Color c) { color = c; }
+		public static void Color (Color c) { }
 
 		/// <summary>
-		/// Every second vertex closes a line, which takes the colour current at that vertex.
+		/// Every second vertex closes a line. The report counts lines, so colours are not kept.
 		/// </summary>
 		public static void Vertex (Vector3 v)
 		{
@@ -135,7 +133,6 @@ namespace UnityEngine
 				return;
 			}
 			lines.Add (new Vector3[] { open.Value, v });
-			lineColors.Add (color);
 			open = null;
 		}
 	}
@@ -172,7 +169,6 @@ namespace UnityEngine
 		{
 			Graphics.draws.Clear ();
 			GL.lines.Clear ();
-			GL.lineColors.Clear ();
 		}
 
 		static List<MonoBehaviour> Live ()
