@@ -102,6 +102,7 @@ public class LineMaster : MonoBehaviour
                 val.Value.Randomize(randomChance, defaultChance, toggleChance);
             }
         }
+        Debug.Log(log);
 
         lineMat = Resources.Load("Materials/LineMat") as Material;
         lineMat_noAlpha = Resources.Load("Materials/LineMat_lit") as Material;
@@ -305,6 +306,7 @@ public class LineMaster : MonoBehaviour
                 {
                     log += val.Value.Randomize(val.Key.ToString(), randomChance, defaultChance, toggleChance) + "\n";
                 }
+                Debug.Log(log);
                 for (int i = 0; i < meshes.Count; i++)
                 {
                     Destroy(meshes[i]);

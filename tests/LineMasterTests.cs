@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +36,14 @@ public class LineMasterTests
 		Play.Frames (120);
 		Assert.Contains ("] Shuffling:", Play.logs);
 		Assert.Contains (why, Play.logs);
+		string entry = @"\w+: \*?[^,\n]+, \*?[^,\n]+, \*?[^,\n]+, \*?(True|False)";
+		int count = System.Enum.GetValues (typeof (Param)).Length;
+		foreach (string log in new[] {
+			Regex.Match (Play.logs, @"^\[frame 1\] (" + entry + "){" + count + "}\n").Value,
+			Regex.Match (Play.logs, Regex.Escape (why) + @".*\n\[frame \d+\] (" + entry + @"\n){" + count + "}").Value
+		})
+			foreach (Param param in System.Enum.GetValues (typeof (Param)))
+				Assert.Contains (param + ": ", log);
 		Assert.Null (Holder ("mesh_1"));
 		Assert.True (Holder ("mesh_0").vertexCount < 40 * Master.noLines * 8);
 	}
