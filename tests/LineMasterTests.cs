@@ -37,12 +37,12 @@ public class LineMasterTests
 		Assert.Contains ("] Shuffling:", Play.logs);
 		Assert.Contains (why, Play.logs);
 		string entry = @"\w+: \*?[^,\n]+, \*?[^,\n]+, \*?[^,\n]+, \*?(True|False)";
-		int count = System.Enum.GetValues (typeof (Param)).Length;
+		System.Array all = System.Enum.GetValues (typeof (Param));
 		foreach (string log in new[] {
-			Regex.Match (Play.logs, @"^\[frame 1\] (" + entry + "){" + count + "}\n").Value,
-			Regex.Match (Play.logs, Regex.Escape (why) + @".*\n\[frame \d+\] (" + entry + @"\n){" + count + "}").Value
+			Regex.Match (Play.logs, @"^\[frame 1\] (" + entry + "){" + all.Length + "}\n").Value,
+			Regex.Match (Play.logs, Regex.Escape (why) + @".*\n\[frame \d+\] (" + entry + @"\n){" + all.Length + "}").Value
 		})
-			foreach (Param param in System.Enum.GetValues (typeof (Param)))
+			foreach (Param param in all)
 				Assert.Contains (param + ": ", log);
 		Assert.Null (Holder ("mesh_1"));
 		Assert.True (Holder ("mesh_0").vertexCount < 40 * Master.noLines * 8);
