@@ -112,7 +112,7 @@ public class Value
     float getFracPerl(float min, float amp, float longT,
         int octaves, float lac, float pers)
     {
-        float p = min + ((Mathf.PerlinNoise(0, longT) * amp));
+        float p = Mathf.PerlinNoise(0, longT);
         float amplitude = 1;
         float sum = 1;
         float frequ = 1;
@@ -126,7 +126,7 @@ public class Value
             i++;
         }
         p /= sum;
-        return p;
+        return min + p * amp;
     }
 
     public string Randomize(string name, float randomProb, float defaultProb,

@@ -160,7 +160,6 @@ public class CameraControls : MonoBehaviour {
 		Vector3 startPos = transform.position;
 		float startSize = Camera.main.orthographicSize;
 
-		startPos = new Vector3(-1, -1, -1);
 		
 		for(float t = 0f; t < 1f; t += Time.deltaTime / 0.2f) {
 			transform.position = Vector3.Lerp(startPos, new Vector3(0, 0, -10), t);

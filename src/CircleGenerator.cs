@@ -55,6 +55,10 @@ public class State
             combine[i].transform = curMatrix;
         }
         stateSubMesh.CombineMeshes(combine, true, true);
+        for (int i = 0; i < combine.Length; i++)
+        {
+            GameObject.Destroy(combine[i].mesh);
+        }
 
         obj = new GameObject("State_" + id);
         obj.transform.parent = parent;

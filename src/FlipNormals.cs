@@ -16,14 +16,18 @@ public class FlipNormals : MonoBehaviour {
 			int a = triangles[i];
 			int b = triangles[i+1];
 			int c = triangles[i+2];
-			int d = triangles[i+3];
-			int e = triangles[i+4];
-			int f = triangles[i+5];
 
 			triangles[i+1] = c;
 			triangles[i+2] = b;
-			triangles[i+4] = f;
-			triangles[i+5] = e;
+			if (i+3 < triangles.Length)
+			{
+				int d = triangles[i+3];
+				int e = triangles[i+4];
+				int f = triangles[i+5];
+
+				triangles[i+4] = f;
+				triangles[i+5] = e;
+			}
 		}
 		m.triangles = triangles;
 		gameObject.GetComponent<MeshFilter>().mesh = m;

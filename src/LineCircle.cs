@@ -262,7 +262,7 @@ public class LineCircle : MonoBehaviour {
 
 		if(Input.GetKeyDown(KeyCode.F12)) {
 			Application.CaptureScreenshot("../Screenshots/LineCircles_" + DateTime.Now.Year + "-" + DateTime.Now.Month + "-" + DateTime.Now.Day + "_" + 
-				DateTime.Now.Hour + DateTime.Now.Minute + DateTime.Now.Second + ".png");
+				DateTime.Now.ToString("HHmmss") + ".png");
 
 
 		}
@@ -335,7 +335,7 @@ public class LineCircle : MonoBehaviour {
 		for(float t = 0f; t < 1; t += Time.deltaTime / fadeTime) {
 			faderMat.SetFloat("_Alpha", 1-lerpCubic(t));
 			if(blurEnabled) {
-				blurAmount = Mathf.Lerp(0, storedBlurAmount, 1-lerpCubic(t));
+				blurAmount = Mathf.Lerp(0, storedBlurAmount, lerpCubic(t));
 			}
 			shuffleCounter = 0;
 			yield return null;

@@ -206,9 +206,9 @@ public class LineMaster : MonoBehaviour
             //last color
             Vector4 lastCol = new Vector4(values[Param.ColorStart].lastVal + cV * values[Param.ColorShift].lastVal, values[Param.ColorSaturation].lastVal, values[Param.ColorBrightness].lastVal, values[Param.ColorAlpha].lastVal);
             lastCol.x %= 1.0f;
-            lastCol.y = Mathf.Clamp01(col.y);
-            lastCol.z = Mathf.Clamp01(col.z);
-            lastCol.w = Mathf.Clamp01(col.w);
+            lastCol.y = Mathf.Clamp01(lastCol.y);
+            lastCol.z = Mathf.Clamp01(lastCol.z);
+            lastCol.w = Mathf.Clamp01(lastCol.w);
             lastLineColors[i] = HSBColor.ToColor(new HSBColor(lastCol.x, lastCol.y, lastCol.z, lastCol.w));
 
 
@@ -253,6 +253,7 @@ public class LineMaster : MonoBehaviour
                 }
                 else
                 {
+                    Destroy(meshes[meshIndex]);
                     if (useLines)
                     {
                         meshes[meshIndex] = GetNewMesh(startPoints, lineDirections, lineColors, values[Param.RingRadius].Return() * values[Param.LineLengthFactor].Return(), 0.01f);
@@ -436,17 +437,19 @@ public class LineMaster : MonoBehaviour
                 new Vector3 (-lineThickness / 2, lineLength, 0),
                 new Vector3(-lineThickness / 2, -lineLength, 0),
             };
-            newMesh.colors = new Color[newMesh.vertices.Length];
+            Color[] vertexColors = new Color[newMesh.vertices.Length];
             for (int j = 0; j < newMesh.vertices.Length; j++)
             {
-                newMesh.colors[j] = colors[i];
+                vertexColors[j] = colors[i];
             }
+            newMesh.colors = vertexColors;
 
-            newMesh.normals = new Vector3[newMesh.vertices.Length];
+            Vector3[] vertexNormals = new Vector3[newMesh.vertices.Length];
             for(int j = 0; j < newMesh.vertices.Length; j++)
             {
-                newMesh.normals[j] = j < newMesh.vertices.Length / 2 ? new Vector3(0,0,-1) : new Vector3(0,0,1);
+                vertexNormals[j] = j < newMesh.vertices.Length / 2 ? new Vector3(0,0,-1) : new Vector3(0,0,1);
             }
+            newMesh.normals = vertexNormals;
 
             newMesh.triangles = new int[]{
                 //top

@@ -105,10 +105,10 @@ public class MeshBuilder
 			if (curVerts [i * 2 + 1].y > max.y)
 				max.y = curVerts [i * 2 + 1].y;
 		}
-		// Ribbons start once more than two steps are held. i walks the previous step's pairs, and
+		// Ribbons start once two steps are held. i walks the previous step's pairs, and
 		// adding curVerts.Length reaches the same line in this step. Each quad is written twice
 		// with opposite winding, 12 indices per line, so it shows from both sides.
-		if (vertices[curMesh].Count > 2 * curVerts.Length) {
+		if (vertices[curMesh].Count >= 2 * curVerts.Length) {
 			for (int i = vertices[curMesh].Count - 2 * curVerts.Length; i < vertices[curMesh].Count - curVerts.Length; i += 2) {
 				triangles [curMesh].Add (i);
 				triangles [curMesh].Add (i + 1);

@@ -61,11 +61,6 @@ public class MeshBuilderOld : MonoBehaviour
 	void FixedUpdate ()
 	{
 
-		// Space forces the blend to its end, so the circle swaps to new settings in this step's
-		// update.
-		if (Input.GetKeyDown (KeyCode.Space))
-			circle.lerpFactor = 1f;
-
 		//update the default circles
 		if (toLocalSpace)
 			circle.TWOD = true;
@@ -100,7 +95,7 @@ public class MeshBuilderOld : MonoBehaviour
 
 		// Each step adds 2*noLines vertices, so 4*noLines is two steps. i runs over the previous
 		// step, and i + 2*noLines reaches the same point in the newest one.
-		if (vertices.Count > 4 * circle.noLines) { //if there are enough lines to build a triangle
+		if (vertices.Count >= 4 * circle.noLines) { //if there are enough lines to build a triangle
 			for (int i = vertices.Count - 4 * circle.noLines; i < vertices.Count - 2 * circle.noLines; i += 2) { //for each vertex, create two triangles on to the next vertex -> double-sided -> alpha = 0
 				//I know this is confusing so heres a huge number of comments
 				triangles.Add (i); //add new vertex
@@ -147,6 +142,11 @@ public class MeshBuilderOld : MonoBehaviour
 
 	void Update ()
 	{
+		// Space forces the blend to its end, so the circle swaps to new settings in the next fixed
+		// step's update. Key presses last one rendered frame, so they are read here.
+		if (Input.GetKeyDown (KeyCode.Space))
+			circle.lerpFactor = 1f;
+
 		// Runs once per rendered frame, independent of the fixed steps. theMesh is reused, while
 		// the line mesh is recreated every frame.
 		theMesh.vertices = vertices.ToArray (); //move vertices into mesh

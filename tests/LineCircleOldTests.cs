@@ -10,6 +10,10 @@ public class LineCircleOldTests
 	[Fact]
 	public void TrailIsDrawnAndTrimmedPastMaxVertices ()
 	{
+		// Two fixed steps: the ribbons already join them.
+		Play.Run ("LineCircleOld", "3", "--seed", "1");
+		Assert.Equal (12 * Builder.circle.noLines, Builder.theMesh.triangles.Length);
+
 		Play.Run ("LineCircleOld", "300", "--seed", "1");
 		Assert.Equal (2, Graphics.draws.Count);
 		Assert.Same (Builder.theMesh, Graphics.draws [0].Key);
@@ -31,10 +35,12 @@ public class LineCircleOldTests
 	[Fact]
 	public void SpaceJumpsToTheNextSettings ()
 	{
-		Play.Run ("LineCircleOld", "29", "--seed", "1");
+		Play.Run ("LineCircleOld", "31", "--seed", "1");
 		LineCircleOld circle = Builder.circle;
 		float[] targets = circle.parametersB.Select (p => p.center).ToArray ();
+		// Frame 32 runs no fixed step; the press still counts at the next one.
 		Play.Frames (1, KeyCode.Space);
+		Play.Frames (1);
 		Assert.Equal (targets, circle.parametersA.Select (p => p.center).ToArray ());
 		Assert.Equal (-1f, circle.lerpFactor);
 	}

@@ -19,6 +19,8 @@ public class LineMasterTests
 		Play.Run ("LineMaster", "10", "--seed", "1");
 		Assert.Equal (9 * Master.noLines * 8, Holder ("mesh_0").vertexCount);
 		Assert.Equal (9 * Master.noLines * 12, Holder ("mesh_0").triangles.Length);
+		Assert.DoesNotContain (new Color (), Holder ("mesh_0").colors);
+		Assert.DoesNotContain (Vector3.zero, Holder ("mesh_0").normals);
 
 		Play.Frames (70);
 		Assert.Equal (60000, Holder ("mesh_0").vertexCount);

@@ -45,6 +45,15 @@ public class PlaneMakerTests
 	{
 		Play.Run ("PlaneMaker", "1", "--seed", "1");
 		Assert.Equal (new int[] { 0, 2, 1, 0, 3, 2 }, Play.Find<MeshFilter> ("Quad").mesh.triangles);
+
+		Mesh odd = new Mesh ();
+		odd.vertices = new Vector3[4];
+		odd.triangles = new int[] { 0, 1, 2, 0, 2, 3, 1, 2, 3 };
+		GameObject holder = new GameObject ("Odd");
+		holder.AddComponent<MeshFilter> ().mesh = odd;
+		holder.AddComponent<FlipNormals> ();
+		Play.Frames (1);
+		Assert.Equal (new int[] { 0, 2, 1, 0, 3, 2, 1, 3, 2 }, holder.GetComponent<MeshFilter> ().mesh.triangles);
 	}
 }
 
@@ -92,7 +101,9 @@ public class CallTests
 	{
 		float p1 = Mathf.PerlinNoise (0, 0.25f), p2 = Mathf.PerlinNoise (0, 0.5f), p3 = Mathf.PerlinNoise (0, 1f);
 		Assert.Equal (2 * p1, Make (ParamMode.Perlin).Return (), 5);
-		Assert.Equal ((2 * p1 + 0.5f * p2 + 0.25f * p3) / 1.75f, Make (ParamMode.FractalPerlin).Return (), 5);
+		Value fractal = Make (ParamMode.FractalPerlin);
+		fractal.Randomize (1, 0, 0);
+		Assert.Equal (5 + 2 * (p1 + 0.5f * p2 + 0.25f * p3) / 1.75f, fractal.Return (), 5);
 		Assert.NotEqual (p1, p2);
 	}
 

@@ -63,7 +63,7 @@ public class TrailRulesTests
 		builder.DrawMesh ();
 
 		Mesh ribbons = Graphics.draws [0].Key, lines = Graphics.draws [1].Key;
-		Assert.Equal (new int[] { 4, 5, 9, 4, 9, 8, 9, 5, 4, 8, 9, 4, 6, 7, 11, 6, 11, 10, 11, 7, 6, 10, 11, 6 }, ribbons.triangles);
+		Assert.Equal (new int[] { 0, 1, 5, 0, 5, 4, 5, 1, 0, 4, 5, 0, 2, 3, 7, 2, 7, 6, 7, 3, 2, 6, 7, 2, 4, 5, 9, 4, 9, 8, 9, 5, 4, 8, 9, 4, 6, 7, 11, 6, 11, 10, 11, 7, 6, 10, 11, 6 }, ribbons.triangles);
 		Assert.Equal (new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11 }, lines.GetIndices (0));
 		Assert.Equal (colors [1], ribbons.colors [3]);
 		Assert.Equal (new Vector2 (0, -3), builder.min);
