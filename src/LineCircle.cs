@@ -220,15 +220,15 @@ public class LineCircle : MonoBehaviour {
 		Vector3 pos = Vector3.zero;
 
 		if(polar) {
-			pos = new Vector3(oscillators[0].Value * Mathf.Cos(oscillators[1].Value), oscillators[0].Value * Mathf.Sin(oscillators[1].Value), 0);
+			pos = new Vector3(oscillators[posR].Value * Mathf.Cos(oscillators[posT].Value), oscillators[posR].Value * Mathf.Sin(oscillators[posT].Value), 0);
 		}
 		else {
-			pos = new Vector3(oscillators[2].Value, oscillators[3].Value, 0);
+			pos = new Vector3(oscillators[posX].Value, oscillators[posY].Value, 0);
 		}
 
 		transform.position = pos;
-		transform.rotation = Quaternion.Euler(0, 0, oscillators[5].Value * Mathf.Rad2Deg);
-		transform.localScale = Vector3.one * oscillators[4].Value;
+		transform.rotation = Quaternion.Euler(0, 0, oscillators[circleRot].Value * Mathf.Rad2Deg);
+		transform.localScale = Vector3.one * oscillators[radius].Value;
 
 	}
 
@@ -238,11 +238,11 @@ public class LineCircle : MonoBehaviour {
 			float f = (float) i / lines.Length;
 			float a = f * 2 * Mathf.PI;
 
-			float colorFactor = oscillators[9].Value + oscillators[8].Value*f;
+			float colorFactor = oscillators[colorOffset].Value + oscillators[colorRange].Value*f;
 			colorFactor %= 1;
 
 			Vector3 pos = new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0);
-			lines[i] = new Line(pos, oscillators[7].Value, HSBColor.ToColor(new HSBColor(colorFactor, 1, 1)), a + oscillators[6].Value);
+			lines[i] = new Line(pos, oscillators[lineLength].Value, HSBColor.ToColor(new HSBColor(colorFactor, 1, 1)), a + oscillators[lineRot].Value);
 		}
 
 	}

@@ -184,27 +184,27 @@ public class LineCircleOld
 	void buildParams ()
 	{
 		parametersA = new Parameter[8];
-		parametersA [0] = new Parameter (ParameterMode.Sine, new Vector2 (-5f, 5f), 5f); //centerR - varies how far the center of the system is from the center of the screen
-		parametersA [1] = new Parameter (ParameterMode.Sine, new Vector2 (-2f * PI, 2f * PI), PI); //centerT - varies the angle of the center of the system from the origin
-		parametersA [2] = new Parameter (ParameterMode.Sine, new Vector2 (-3f, 3f), 3f); //circleR - the radius of the circle
-		parametersA [3] = new Parameter (ParameterMode.Saw, new Vector2 (0f, PI * 2f), PI); //lineDist - the rotation of the lines around circleR
-		parametersA [4] = new Parameter (ParameterMode.Off, new Vector2 (-5f, 5f), 5f); //lineRot - the rotation of the lines around their position on circleR
-		parametersA [5] = new Parameter (ParameterMode.Sine, new Vector2 (0.25f, 2.5f), 2f); //lineLength - the length of each line
-		parametersA [6] = new Parameter (ParameterMode.Sine, new Vector2 (0f, 0.5f), 0.5f); //colorRange - the colour range of the system
-		parametersA [7] = new Parameter (ParameterMode.Sine, new Vector2 (0f, 0.5f), 0.5f); //colorOffset - the colour 'phase' of the system
-		parametersA [3].continuous = true;
-		parametersA [3].randomise ();
+		parametersA [centerR] = new Parameter (ParameterMode.Sine, new Vector2 (-5f, 5f), 5f); //centerR - varies how far the center of the system is from the center of the screen
+		parametersA [centerT] = new Parameter (ParameterMode.Sine, new Vector2 (-2f * PI, 2f * PI), PI); //centerT - varies the angle of the center of the system from the origin
+		parametersA [circleR] = new Parameter (ParameterMode.Sine, new Vector2 (-3f, 3f), 3f); //circleR - the radius of the circle
+		parametersA [lineDist] = new Parameter (ParameterMode.Saw, new Vector2 (0f, PI * 2f), PI); //lineDist - the rotation of the lines around circleR
+		parametersA [lineRot] = new Parameter (ParameterMode.Off, new Vector2 (-5f, 5f), 5f); //lineRot - the rotation of the lines around their position on circleR
+		parametersA [lineLength] = new Parameter (ParameterMode.Sine, new Vector2 (0.25f, 2.5f), 2f); //lineLength - the length of each line
+		parametersA [colorRange] = new Parameter (ParameterMode.Sine, new Vector2 (0f, 0.5f), 0.5f); //colorRange - the colour range of the system
+		parametersA [colorOffset] = new Parameter (ParameterMode.Sine, new Vector2 (0f, 0.5f), 0.5f); //colorOffset - the colour 'phase' of the system
+		parametersA [lineDist].continuous = true;
+		parametersA [lineDist].randomise ();
 
 		parametersB = new Parameter[8];
-		parametersB [0] = new Parameter (ParameterMode.Sine, new Vector2 (-5f, 5f), 5f);
-		parametersB [1] = new Parameter (ParameterMode.Sine, new Vector2 (-2f * PI, 2f * PI), PI);
-		parametersB [2] = new Parameter (ParameterMode.Sine, new Vector2 (-3f, 3f), 3f);
-		parametersB [3] = new Parameter (ParameterMode.Saw, new Vector2 (0f, PI * 2f), PI);
-		parametersB [4] = new Parameter (ParameterMode.Off, new Vector2 (-5f, 5f), 5f);
-		parametersB [5] = new Parameter (ParameterMode.Sine, new Vector2 (0.25f, 2.5f), 2f);
-		parametersB [6] = new Parameter (ParameterMode.Sine, new Vector2 (0f, 0.5f), 0.5f); 
-		parametersB [7] = new Parameter (ParameterMode.Sine, new Vector2 (0f, 0.5f), 0.5f); 
-		parametersB [3].continuous = true;
-		parametersB [3].randomise ();
+		parametersB [centerR] = new Parameter (ParameterMode.Sine, new Vector2 (-5f, 5f), 5f);
+		parametersB [centerT] = new Parameter (ParameterMode.Sine, new Vector2 (-2f * PI, 2f * PI), PI);
+		parametersB [circleR] = new Parameter (ParameterMode.Sine, new Vector2 (-3f, 3f), 3f);
+		parametersB [lineDist] = new Parameter (ParameterMode.Saw, new Vector2 (0f, PI * 2f), PI);
+		parametersB [lineRot] = new Parameter (ParameterMode.Off, new Vector2 (-5f, 5f), 5f);
+		parametersB [lineLength] = new Parameter (ParameterMode.Sine, new Vector2 (0.25f, 2.5f), 2f);
+		parametersB [colorRange] = new Parameter (ParameterMode.Sine, new Vector2 (0f, 0.5f), 0.5f); 
+		parametersB [colorOffset] = new Parameter (ParameterMode.Sine, new Vector2 (0f, 0.5f), 0.5f); 
+		parametersB [lineDist].continuous = true;
+		parametersB [lineDist].randomise ();
 	}
 }
