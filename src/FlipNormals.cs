@@ -9,7 +9,7 @@ public class FlipNormals : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		Mesh m = Instantiate(gameObject.GetComponent<MeshFilter>().mesh) as Mesh;
+		Mesh m = Instantiate(gameObject.GetComponent<MeshFilter>().mesh);
 		int[] triangles = m.triangles;
 		for (int i = 0; i < triangles.Length; i+=3 )
 		{

@@ -122,7 +122,7 @@ public class LineCircleOld
 		Vector3 centerV = new Vector3 (getParam (centerR) * Mathf.Cos (getParam (centerT)), getParam (centerR) * Mathf.Sin (getParam (centerT)), (TWOD ? Time.time / 1000f : 0f)); //defines the centre of the whole system
 		float circleRadiusV = getParam (circleR); //define the system's radius
 		for (int i = 0; i < lines.Length; i++) { //for each line in the system
-			float displacement = (float)i / (float)lines.Length; //calculate that line's displacement along the system
+			float displacement = (float)i / lines.Length; //calculate that line's displacement along the system
 
 			float lineRad = displacement * PI * 2f; //calculate the angle to each line, assuming evenly spaced lines
 			lineRad += getParam (lineDist); //offset the angle depending on our parameter

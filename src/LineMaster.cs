@@ -182,7 +182,7 @@ public class LineMaster : MonoBehaviour
         transform.localScale = new Vector3(values[Param.RingRadius].Return() * 2, values[Param.RingRadius].Return() * 2, 0.1f);
         for (int i = 0; i < noLines; i++)
         {
-            float cV = (float)i / (float)noLines;
+            float cV = (float)i / noLines;
             
             //center position and direction
             Vector3 centerPos = new Vector3(values[Param.RingRadius].Return() * Mathf.Cos(cV * Mathf.PI * 2 + values[Param.LineRot].Return()), values[Param.RingRadius].Return() * Mathf.Sin(cV * Mathf.PI * 2 + values[Param.LineRot].Return()), 0);

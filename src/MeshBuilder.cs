@@ -152,7 +152,7 @@ public class MeshBuilder
 		// Graphics.DrawMesh only draws for the current frame, so this must run every frame.
 		// Vertices are already in world space, hence the identity transform.
 		for (int i = 0; i <= curMesh; i++) {
-			GameObject.Destroy (baseMesh [i] as UnityEngine.Object); //destroy mesh to prevent memory leaks
+			GameObject.Destroy (baseMesh [i]); //destroy mesh to prevent memory leaks
 			baseMesh [i] = new Mesh ();
 
 			baseMesh [i].vertices = vertices [i].ToArray (); //move vertices into mesh
@@ -161,7 +161,7 @@ public class MeshBuilder
 			if (GlobalTwoD.drawBase) {
 				Graphics.DrawMesh (baseMesh [i], Vector3.zero, Quaternion.identity, baseMaterial, 0); //finally, draw the poncing mesh
 			}
-			GameObject.Destroy (lineMesh [i] as UnityEngine.Object); //detroy mesh to prevent memory leaks
+			GameObject.Destroy (lineMesh [i]); //detroy mesh to prevent memory leaks
 			lineMesh [i] = new Mesh ();
 
 			// The edge-line mesh reuses the same vertices and colours, indexed as line pairs.
@@ -183,10 +183,10 @@ public class MeshBuilder
 	public void Dispose ()
 	{
 		for (int i = 0; i < baseMesh.Count; i++)
-			GameObject.Destroy (baseMesh [i] as UnityEngine.Object); //destroy mesh to prevent memory leaks
+			GameObject.Destroy (baseMesh [i]); //destroy mesh to prevent memory leaks
 		for (int i = 0; i < lineMesh.Count; i++)
-			GameObject.Destroy (lineMesh [i] as UnityEngine.Object); //detroy mesh to prevent memory leaks
-		GameObject.Destroy (baseMaterial as UnityEngine.Object);
-		GameObject.Destroy (lineMaterial as UnityEngine.Object);
+			GameObject.Destroy (lineMesh [i]); //detroy mesh to prevent memory leaks
+		GameObject.Destroy (baseMaterial);
+		GameObject.Destroy (lineMaterial);
 	}
 }

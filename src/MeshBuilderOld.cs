@@ -154,7 +154,7 @@ public class MeshBuilderOld : MonoBehaviour
 		theMesh.colors = colors.ToArray ();
 		Graphics.DrawMesh (theMesh, Vector3.zero, Quaternion.identity, mat, 0); //finally, draw the poncing mesh
 
-		Destroy (theOtherMesh as Object); //destroy mesh to prevent memory leaks
+		Destroy (theOtherMesh); //destroy mesh to prevent memory leaks
 		theOtherMesh = new Mesh ();
 
 		theOtherMesh.vertices = theMesh.vertices;

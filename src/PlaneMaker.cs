@@ -41,7 +41,7 @@ public class PlaneMaker : MonoBehaviour
             Vector3 dirVec = posVec.normalized;
 
             Matrix4x4 posMatrix = Matrix4x4.TRS(sphere.position + posVec, Quaternion.Euler(Quaternion.LookRotation(posVec, Vector3.up).eulerAngles + offsetRotation), new Vector3(planeSize, planeSize, planeSize));
-            Color col = HSBColor.ToColor(new HSBColor((float)i / (float)noPlanes, 1, 1));
+            Color col = HSBColor.ToColor(new HSBColor((float)i / noPlanes, 1, 1));
             planeGroup[i].mesh = CreatePlane(new Color32((byte)(col.r * 255), (byte)(col.g * 255), (byte)(col.b * 255), 1));
             planeGroup[i].transform = posMatrix;
         }
