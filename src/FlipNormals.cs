@@ -13,7 +13,6 @@ public class FlipNormals : MonoBehaviour {
 		int[] triangles = m.triangles;
 		for (int i = 0; i < triangles.Length; i+=3 )
 		{
-			int a = triangles[i];
 			int b = triangles[i+1];
 			int c = triangles[i+2];
 

@@ -45,7 +45,6 @@ public class LineDrawer : MonoBehaviour {
 	void OnPostRender () {
 		Vector3 n = new Vector3(0,0,0);
 		Vector3 m = new Vector3(0,0,0);
-		bool first = true;
 		//loop though rays in the debug ray list
 		for (int i = 0; i < allLines.Count; i++) {
 			GL.PushMatrix ();
@@ -65,7 +64,6 @@ public class LineDrawer : MonoBehaviour {
 				GL.Vertex(allLines[i][j]);
 				GL.Vertex(n);
 				m = n;
-				first = false;
 			}
 
 			GL.End ();
